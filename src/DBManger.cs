@@ -41,8 +41,7 @@ public class DBManger : MonoBehaviour
 			return;
 		} 
 
-		// This seed holds no '=' pair, so parsing it in getGameType1LevelsDict throws until it is
-		// replaced.
+		// This seed holds no '=' pair, so getGameType1LevelsDict reads it as an empty level list.
 		updateValue ("kadi", SaveType.gameType1Levels);
 
 		updateValue ("0", SaveType.coins);
@@ -112,9 +111,9 @@ public class DBManger : MonoBehaviour
 	{
 		var s = getValue (SaveType.gameType1Levels);
 
-		// Format is "level=unlocked_progress" pairs joined by commas, e.g. "1=1_0,2=0_0". Each
-		// pair needs an '='; a duplicate level key makes ToDictionary throw.
-		var levels = s.Split (new[]{ ',' }, StringSplitOptions.RemoveEmptyEntries).ToDictionary (m => m.Split ('=')[0], m => m.Split ('=')[1]);
+		// Format is "level=unlocked_progress" pairs joined by commas, e.g. "1=1_0,2=0_0". An entry
+		// without an '=' is skipped; a duplicate level key makes ToDictionary throw.
+		var levels = s.Split (new[]{ ',' }, StringSplitOptions.RemoveEmptyEntries).Where (m => m.Contains ('=')).ToDictionary (m => m.Split ('=')[0], m => m.Split ('=')[1]);
 		return levels;
 	}
 

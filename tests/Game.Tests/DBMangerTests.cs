@@ -86,6 +86,10 @@ public class DBMangerTests
 	[Fact]
 	public void levelProgressChangesOneLevelAndKeepsTheOthers ()
 	{
+		DBManger.version1_0Schema ();
+		DBManger.updateGameType1LevelInfo (1, 1, 0);
+		Assert.Equal ("1=1_0", DBManger.getValue (SaveType.gameType1Levels));
+
 		DBManger.updateValue ("1=1_0,2=0_0", SaveType.gameType1Levels);
 		DBManger.updateGameType1LevelInfo (2, 1, 40);
 
