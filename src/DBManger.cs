@@ -92,7 +92,7 @@ public class DBManger : MonoBehaviour
 	public static int getGameType1BestScoreForLevel(int level) {
 		Dictionary<string, string> levels = getGameType1LevelsDict ();
 		// Throws if the level has no entry; index 0 is the unlock flag and index 1 the progress.
-		string info = (string)levels [level.ToString ()];
+		string info = levels [level.ToString ()];
 		string[] infoSplit = info.Split ('_');
 
 		return int.Parse(infoSplit [1]);
@@ -100,7 +100,7 @@ public class DBManger : MonoBehaviour
 
 	public static int getGameType1IsLevelUnlocked(int level) {
 		Dictionary<string, string> levels = getGameType1LevelsDict ();
-		string info = (string)levels [level.ToString ()];
+		string info = levels [level.ToString ()];
 		string[] infoSplit = info.Split ('_');
 
 		return int.Parse(infoSplit [0]);
@@ -133,7 +133,7 @@ public class DBManger : MonoBehaviour
 		// clamped at 0. Current 3 with val "-5" stores "0"; with val "2" stores "5".
 		if (saveType == SaveType.coins || saveType == SaveType.lives) {
 			int oldVal = int.Parse(getValue (saveType));
-			int newVal = int.Parse(val.ToString());
+			int newVal = int.Parse(val);
 
 			if (oldVal + newVal < 0) {
 				val = "0";
@@ -157,7 +157,7 @@ public class DBManger : MonoBehaviour
 		}
 
 		string hash = Md5Sum (value);
-		string valueString = value + string.Empty + '^' + string.Empty + hash;
+		string valueString = value + '^' + hash;
 		PlayerPrefs.SetString (key, valueString);
 	}
 
@@ -292,8 +292,8 @@ public class DBManger : MonoBehaviour
 	public static void getSoundsSavedData ()
 	{
 		// Stored 0 means on, so a missing key (GetInt returns 0) counts as on.
-		isMusicOn = PlayerPrefs.GetInt (KEY_MUSIC) == 0 ? true : false;
-		isSoundsOn = PlayerPrefs.GetInt (KEY_SOUNDS) == 0 ? true : false;
+		isMusicOn = PlayerPrefs.GetInt (KEY_MUSIC) == 0;
+		isSoundsOn = PlayerPrefs.GetInt (KEY_SOUNDS) == 0;
 	}
 	
 	public static void saveMusicState (bool isOn)
