@@ -64,9 +64,7 @@ public class DBManger : MonoBehaviour
 	public static void saveFreeLifeTimer ()
 	{
 		// Next free life is due 20 minutes from now, stored as Unix time.
-		long tempTimer = Util.convertToUnixTime (DateTime.Now.AddSeconds (20 * 60));
-
-		updateValue(tempTimer.ToString(), SaveType.freeLifeTimer);
+		updateValue(Util.convertToUnixTime (DateTime.Now.AddSeconds (20 * 60)).ToString(), SaveType.freeLifeTimer);
 	}
 
 	public static string getFreeLiveCount() {
@@ -113,8 +111,7 @@ public class DBManger : MonoBehaviour
 
 		// Format is "level=unlocked_progress" pairs joined by commas, e.g. "1=1_0,2=0_0". An entry
 		// without an '=' is skipped; a duplicate level key makes ToDictionary throw.
-		var levels = s.Split (new[]{ ',' }, StringSplitOptions.RemoveEmptyEntries).Where (m => m.Contains ('=')).ToDictionary (m => m.Split ('=')[0], m => m.Split ('=')[1]);
-		return levels;
+		return s.Split (new[]{ ',' }, StringSplitOptions.RemoveEmptyEntries).Where (m => m.Contains ('=')).ToDictionary (m => m.Split ('=')[0], m => m.Split ('=')[1]);
 	}
 
 	public static void updateGameType1LevelInfo(int lvlNo, int isUnlocked, int progress) {
