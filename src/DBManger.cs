@@ -30,7 +30,7 @@ public class DBManger : MonoBehaviour
 	public static bool isMusicOn;
 	public static string livesCount;
 
-	const string ISLOCKED_PROGRESS = "{0}_{1}";
+	const string ISUNLOCKED_PROGRESS = "{0}_{1}";
 
 	// Use this for initialization
 	public static void version1_0Schema ()
@@ -118,7 +118,7 @@ public class DBManger : MonoBehaviour
 		Dictionary<string, string> levels = getGameType1LevelsDict ();
 		// Replaces or adds one level and rewrites the whole list, so other levels keep their
 		// values.
-		levels [lvlNo.ToString()] = string.Format (ISLOCKED_PROGRESS, isUnlocked, progress);
+		levels [lvlNo.ToString()] = string.Format (ISUNLOCKED_PROGRESS, isUnlocked, progress);
 		string output = string.Join(",", levels.Select(m=>m.Key + "=" + m.Value).ToArray());
 
 		updateValue (output, SaveType.gameType1Levels);
@@ -178,11 +178,11 @@ public class DBManger : MonoBehaviour
 		if (valueArray.Length == 2) {
 			string val = valueArray [0];
 			string hash = valueArray [1];
-			string calculteHash = Md5Sum (val);
+			string calculatedHash = Md5Sum (val);
 			
 			// A hash mismatch returns the default but leaves the edited entry in place; only
 			// malformed entries are deleted.
-			if (calculteHash.Equals (hash)) {
+			if (calculatedHash.Equals (hash)) {
 				return val;
 			}
 		} else {
